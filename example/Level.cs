@@ -93,10 +93,11 @@ public class Level
     }
 
     /// <summary>
-    /// One physics step: the line's keys are held, FixedUpdate goes to every object, then the
-    /// contacts' messages, then Update. Returns the line that the example prints.
+    /// One frame: the line's keys are held, FixedUpdate goes to every object once a physics step
+    /// (one by default), then the contacts' messages, then Update. Returns the line that the
+    /// example prints.
     /// </summary>
-    public string Step(string line)
+    public string Step(string line, int physicsSteps = 1)
     {
         var keys = new List<KeyCode>();
         var entering = new List<(GameObject, GameObject)>();
@@ -120,9 +121,12 @@ public class Level
                 Console.Error.WriteLine("unknown key or object: " + word);
             }
         }
-        step++;
+        Time.frameCount = ++step;
         Input.SetKeys(keys);
-        Send("FixedUpdate");
+        for (int i = 0; i < physicsSteps; i++)
+        {
+            Send("FixedUpdate");
+        }
         leaving.RemoveAll(pair => !contacts.Remove(pair));
         contacts.ForEach(pair => Touch(pair, "OnCollisionStay2D"));
         entering.ForEach(pair => Touch(pair, "OnCollisionEnter2D"));

@@ -28,11 +28,15 @@ public class GameManager : MonoBehaviour
     }
     /// <summary>
     /// Only read while the dummy is replaying, which StartNextRound turns on after it has filled
-    /// previousActions.
+    /// previousActions. A step past the end of the last round reads as None.
     /// </summary>
     public Player.Actions GetAction(int time)
     {
-        return previousActions[time];
+        if (time < previousActions.Length)
+        {
+            return previousActions[time];
+        }
+        return Player.Actions.None;
     }
     public void SetAction(int time, Player.Actions action)
     {

@@ -23,6 +23,7 @@ public class Player : MonoBehaviour
     public bool isDummy,isReplaying;
     [SerializeField]
     int timer;
+    private int respawnFrame = -1;
 
     public KeyCode jumpKey, runLeftKey, runRightKey;
     public float maxRunSpeed, runAccel,jumpForce;
@@ -47,9 +48,11 @@ public class Player : MonoBehaviour
         // The timer increments before the action is recorded, so the first stored index is 1 and
         // slot 0 stays None.
         timer += 1;
-        // Both the player and the dummy read this key, so both reset their timers together.
-        if (Input.GetKeyDown(KeyCode.R))
+        // Both the player and the dummy read this key, so both reset their timers together. The key
+        // stays down for the whole frame, which can hold several physics steps, so R respawns once.
+        if (Input.GetKeyDown(KeyCode.R) && respawnFrame != Time.frameCount)
         {
+            respawnFrame = Time.frameCount;
             Respawn();
         }
         if (Input.GetKeyDown(KeyCode.Escape))

@@ -125,6 +125,8 @@ public class LevelTests
         Assert.Equal(Player.Actions.Right, gameManager.previousActions[3]);
         Steps(1, "LeftArrow");
         Assert.Equal(new Player.Actions[] { 0, Player.Actions.Left, 0, 0 }, gameManager.currentActions.Take(4));
+        level.Step("R", 2);
+        Assert.Equal(Player.Actions.Left, gameManager.previousActions[1]);
     }
 
     [Fact]
@@ -138,6 +140,8 @@ public class LevelTests
         Steps(1, "R");
         Vector2[] expected = { new Vector2(0, 0), new Vector2(0.5f, 0), new Vector2(1, 10), new Vector2(0.5f, 10), new Vector2(0, 10), new Vector2(-0.5f, 10) };
         Assert.Equal(expected, Trace(6, "", () => Velocity("Dummy")));
+        Steps(4994);
+        Assert.Equal(0f, Velocity("Dummy").x);
         Assert.Equal(Vector2.zero, Velocity("Player"));
     }
 

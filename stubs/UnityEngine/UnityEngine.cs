@@ -162,6 +162,12 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => held.Contains(key) && !heldBefore.Contains(key);
     }
 
+    public static class Time
+    {
+        /// <summary>The number of the frame being run, set by the host.</summary>
+        public static int frameCount;
+    }
+
     public static class Application
     {
         public static event Action quitting;
