@@ -8,14 +8,14 @@ public class Button : MonoBehaviour
 {
     private Vector3 upPosition;
     private bool isPressing;
-    private SpriteRenderer sp;
+    private SpriteRenderer spriteRenderer;
     public Color notPressColor,pressColor;
     public Elevator elevator;
     public Plat plat;
     public int buttonNum;
     private void Awake()
     {
-        sp = GetComponent<SpriteRenderer>();
+        spriteRenderer = GetComponent<SpriteRenderer>();
     }
     private void Update()
     {
@@ -24,7 +24,7 @@ public class Button : MonoBehaviour
         // the button as long as it is held.
         if (isPressing)
         {
-            sp.color = pressColor;
+            spriteRenderer.color = pressColor;
             switch (buttonNum)
             {
                 case 0:
@@ -40,7 +40,7 @@ public class Button : MonoBehaviour
         }
         else
         {
-            sp.color = notPressColor;
+            spriteRenderer.color = notPressColor;
             switch (buttonNum)
             {
                 case 0:
