@@ -1,4 +1,4 @@
-// One test a job of the level (shared/jobs.md), then the rules they rest on. Each builds the
+// One test for each thing the level does, then the rules they rest on. Each builds the
 // example's level and steps it with input lines as a user types them.
 using System;
 using System.Linq;
